@@ -46,7 +46,7 @@ public class CameraHandler : MonoBehaviour
     {
         UpdateParallax();
         
-        if(GameGlobals.gameMode == GameModes.freeplay)
+        if(GameGlobals.gameMode == GameModes.normal)
         {
             // The nested SmoothStep eases the lerp factor, and it reaches 1 when deltaTime is
             // about 0.083 s or more.

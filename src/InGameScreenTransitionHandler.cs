@@ -48,7 +48,7 @@ public class InGameScreenTransitionHandler : MonoBehaviour
     private void Update()
     {
         // Check if the level has been completed, if so fade out - only if we have not started the fade already
-        if (GameGlobals.gameState == GameState.levelCompleted && GameGlobals.levelOutcome == LevelOutcome.passed && !fadeOutStarted)
+        if (GameGlobals.gameState == GameState.levelCompleted && GameGlobals.levelOutcome == LevelOutcome.success && !fadeOutStarted)
         {            
             // This runs every frame until FadeOut sets fadeOutStarted, so several FadeOut calls
             // can be queued during the one second delay; each one only replays the reverse tween.

@@ -95,7 +95,7 @@ public static class Levels
     // Reload the current level
     public static void ReloadLevel()
     {   
-        if (GameGlobals.gameMode == GameModes.story)
+        if (GameGlobals.gameMode == GameModes.normal)
         {
             CGUtils.DebugLog("Loading same level, index=" + levelIndex);
             SceneManager.LoadScene(levelNames[levelIndex]);            

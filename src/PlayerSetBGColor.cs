@@ -11,7 +11,7 @@ public class PlayerSetBGColor : MonoBehaviour {
     // Use this for initialization
     void Start ()
     {
-        if(GameGlobals.gameMode == GameModes.story)
+        if(GameGlobals.gameMode == GameModes.normal)
         {
             Destroy(this);
             return;

@@ -22,7 +22,7 @@ public class StarHandler : MonoBehaviour
 	void Update ()
 	{
 		// animate out if level is complete
-		if (GameGlobals.gameState == GameState.levelCompleted && GameGlobals.levelOutcome == LevelOutcome.win) {
+		if (GameGlobals.gameState == GameState.levelCompleted && GameGlobals.levelOutcome == LevelOutcome.success) {
 			// This repeats every frame after a win, restarting the tween and destroy until the
 			// star is gone.
 			tweenScale.Play (true);
