@@ -19,7 +19,7 @@ namespace Rewired
 
         internal static void Clear()
         {
-            for (int i = 0; i < players.all.Length; i++) players.all[i] = new Player();
+            foreach (Player p in players.all) p.Clear();
         }
     }
 
@@ -46,6 +46,12 @@ namespace Rewired
 
         /// <summary>Host side: a device moves the action's axis.</summary>
         public void SetAxis(string action, float value) => axes[action] = value;
+
+        internal void Clear()
+        {
+            axes.Clear(); held.Clear(); down.Clear(); up.Clear(); pendingDown.Clear(); pendingUp.Clear();
+            controllers.Clear();
+        }
 
         internal void BeginFrame()
         {
@@ -83,6 +89,7 @@ namespace Rewired
         }
 
         public int joystickCount => Joysticks.Count;
+        internal void Clear() => joysticks.Clear();
     }
 
     public class Joystick
