@@ -11,7 +11,188 @@ public static class Scenes
             case "Intro":
                 BuildIntro();
                 break;
+            default:
+                if (System.Array.IndexOf(Levels.levelNames, sceneName) >= 0)
+                {
+                    BuildStoryLevel();
+                }
+                break;
         }
+    }
+
+    /// <summary>
+    /// A story level: setup, camera, floor, the player's ball, a star on the way and the flag at the
+    /// end, and the in-level GUI.
+    /// </summary>
+    public static void BuildStoryLevel()
+    {
+        new GameObject("Setup Game").AddComponent<SetupGame>();
+        MainCamera(new Vector3(6, 2, -10));
+        Block("Floor", new Vector3(8, -0.5f, 0), new Vector2(40, 1));
+        LevelBall(new Vector3(0, 0.25f, 0), 0);
+        Star(new Vector3(6, 0.5f, 0));
+        Flag(new Vector3(12, 0.5f, 0));
+        InGameGui();
+    }
+
+    public static Camera MainCamera(Vector3 position)
+    {
+        GameObject cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };
+        cameraObject.transform.position = position;
+        Camera camera = cameraObject.AddComponent<Camera>();
+        cameraObject.AddComponent<CameraHandler>();
+        return camera;
+    }
+
+    /// <summary>The ball with what a level adds: the flag and death checks and their sounds.</summary>
+    public static GameObject LevelBall(Vector3 position, int playerNumber)
+    {
+        GameObject ball = Ball(position, playerNumber);
+        PlayerCheckFlagHit flagHit = ball.AddComponent<PlayerCheckFlagHit>();
+        flagHit.audioSourceLevelCompleted = Child<AudioSource>(ball, "Level Completed Sound");
+        flagHit.audioSourceTimeExtended = Child<AudioSource>(ball, "Time Extended Sound");
+        GameObject pop = Prefab("Ball Pop");
+        pop.AddComponent<AudioSource>();
+        ball.AddComponent<PlayerCheckDeathHit>().gameObjectBallPop = pop;
+        return ball;
+    }
+
+    public static GameObject Flag(Vector3 position)
+    {
+        GameObject flag = new GameObject("Flag") { tag = "Flag" };
+        flag.transform.position = position;
+        BoxCollider2D trigger = flag.AddComponent<BoxCollider2D>();
+        trigger.isTrigger = true;
+        FlagAnimationHandler animation = flag.AddComponent<FlagAnimationHandler>();
+        animation.flagObject = Child<SpriteRenderer>(flag, "Flag Cloth").gameObject;
+        animation.endPosition = new Vector3(0, 1, 0);
+        return flag;
+    }
+
+    public static GameObject Star(Vector3 position)
+    {
+        GameObject star = new GameObject("Star") { tag = "Star" };
+        star.transform.position = position;
+        star.AddComponent<CircleCollider2D>().isTrigger = true;
+        star.AddComponent<SpriteRenderer>();
+        TweenScale shrink = star.AddComponent<TweenScale>();
+        shrink.to = Vector3.zero;
+        shrink.duration = 0.5f;
+        shrink.enabled = false;
+        StarHandler handler = star.AddComponent<StarHandler>();
+        handler.tweenScale = shrink;
+        handler.sfxStarCollected = Prefab("Star Collected Sound");
+        handler.sfxStarCollected.AddComponent<AudioSource>();
+        return star;
+    }
+
+    /// <summary>An object kept out of the scene, as an asset that scripts instantiate.</summary>
+    public static GameObject Prefab(string name) => Engine.MakePrefab(new GameObject(name));
+
+    /// <summary>
+    /// The UIRoot-tagged in-level GUI: InGameGuiHandler, InGameScreenTransitionHandler and
+    /// LeaderboardHandler with their panels, labels, buttons and tweens.
+    /// </summary>
+    public static InGameGuiHandler InGameGui()
+    {
+        GameObject gui = new GameObject("UI Root") { tag = "UIRoot", layer = LayerMask.NameToLayer("UI") };
+        gui.AddComponent<UIRoot>();
+        GameObject uiCamera = Child<UICamera>(gui, "Camera").gameObject;
+        uiCamera.transform.position = new Vector3(1000, 1000, -10);
+        uiCamera.AddComponent<Camera>();
+        gui.AddComponent<AudioSource>();
+
+        InGameGuiHandler handler = gui.AddComponent<InGameGuiHandler>();
+        handler.uiPanelInGame = Child<UIPanel>(gui, "In Game");
+        handler.uiPanelPause = Panel(gui, "Pause", false);
+        handler.uiPanelLevelCompleted = Panel(gui, "Level Completed", false);
+        handler.uiPanelHallOfFame = Panel(gui, "Hall Of Fame", false);
+        handler.uiPanelChangeName = Panel(gui, "Change Name", false);
+        handler.uiPanelScoreboard = Panel(gui, "Scoreboard", false);
+
+        GameObject inGame = handler.uiPanelInGame.gameObject;
+        handler.uiButtonCheat = Child<UIButton>(inGame, "Skip Level");
+        handler.uiLabelCheat = Child<UILabel>(inGame, "Skip Level Explainer");
+        handler.uiButtonPause = Child<UIButton>(inGame, "Pause");
+        handler.uiLabelLevelTip = Child<UILabel>(inGame, "Level Tip");
+        handler.uiLabelDistanceTime = Child<UILabel>(inGame, "Distance Time");
+        handler.uiLabelEndlessTimer = Child<UILabel>(inGame, "Timer");
+        handler.uiButtonLeft = TouchButton(inGame, "Control - Roll Left Touch", new Vector3(-4, -3, 0));
+        handler.uiButtonRight = TouchButton(inGame, "Control - Roll Righ Touch", new Vector3(-2, -3, 0));
+        handler.uiButtonJump = TouchButton(inGame, "Control - Jump", new Vector3(4, -3, 0));
+        handler.colorTimeLeftOK = Color.white;
+        handler.colorTimeLeftDanger = Color.red;
+
+        GameObject infoLabel = Prefab("Info Label");
+        handler.prefabInfoLabel = infoLabel.AddComponent<UILabel>();
+        infoLabel.AddComponent<MoveTransform>();
+
+        GameObject completed = handler.uiPanelLevelCompleted.gameObject;
+        handler.uiLabelGameOverTime = Child<UILabel>(completed, "Time");
+        handler.uiLabelGameOverBestTime = Child<UILabel>(completed, "Best Time");
+        handler.uiLabelGameOverTotalTime = Child<UILabel>(completed, "Total Time");
+        handler.uiLabelGameOverNewRecord = Child<UILabel>(completed, "New Record");
+        handler.uiLabelGameOverNewRecord.gameObject.SetActive(false);
+        handler.uiSpriteStarCollected = Child<UI2DSprite>(completed, "Star Collected");
+        handler.uiSpriteStarCollected.gameObject.SetActive(false);
+        handler.uiButtonGameOverNextLevel = Child<UIButton>(completed, "Next Level");
+        handler.uiButtonGameOverNextLevel.gameObject.AddComponent<UIKeyNavigation>();
+        handler.uiButtonGameOverRestartLevel = Child<UIButton>(completed, "Restart Level");
+        handler.audioSourceNewRecord = Child<AudioSource>(completed, "New Record Sound");
+
+        InGameScreenTransitionHandler transition = gui.AddComponent<InGameScreenTransitionHandler>();
+        transition.transitionObject = Child<UIPanel>(gui, "Transition").gameObject;
+        TweenAlpha fade = transition.transitionObject.AddComponent<TweenAlpha>();
+        fade.from = 1;
+        fade.to = 0;
+        fade.duration = 0.5f;
+        fade.onFinished.Add(new EventDelegate(transition.FadeCompleted));
+
+        Leaderboard(gui, handler.uiPanelHallOfFame.gameObject);
+        return handler;
+    }
+
+    /// <summary>LeaderboardHandler on the owner, its list and labels on the panel.</summary>
+    public static LeaderboardHandler Leaderboard(GameObject owner, GameObject panel)
+    {
+        LeaderboardHandler leaderboard = owner.AddComponent<LeaderboardHandler>();
+        GameObject row = Prefab("High Score Row");
+        foreach (string label in new[] { "rankLabel", "nameLabel", "timeLabel", "levelsCompleted" })
+        {
+            Child<UILabel>(row, label);
+        }
+        Child<UISprite>(row, "flag");
+        leaderboard.highScoreItemGameObject = row;
+        leaderboard.uiScrollView = Child<UIScrollView>(panel, "Scroll View");
+        leaderboard.uiHighScoreGrid = Child<UIGrid>(leaderboard.uiScrollView.gameObject, "Grid");
+        leaderboard.uiHighScoreGrid.gameObject.AddComponent<UICenterOnChild>();
+        leaderboard.uILabelLeaderboardHeader = Child<UILabel>(panel, "Header");
+        leaderboard.uiLabelRank = Child<UILabel>(panel, "Rank");
+        leaderboard.uiLabelLeaderboardStatus = Child<UILabel>(panel, "Status");
+        leaderboard.uiLabelExplainerTexttimeLabel = Child<UILabel>(panel, "Time Explainer");
+        leaderboard.uiLabelExplainerTextCompleteLevels = Child<UILabel>(panel, "Levels Explainer");
+        leaderboard.uiButtonChangeLeaderboardSortingMode = Child<UIButton>(panel, "Sorting");
+        leaderboard.uiLabelButtonChangeLeaderboardSortingMode = Child<UILabel>(leaderboard.uiButtonChangeLeaderboardSortingMode.gameObject, "Label");
+        leaderboard.uiLabelNextLeaderboardButtonLabel = Child<UILabel>(panel, "Next List");
+        leaderboard.uiGridChangeListTypeAndSorting = Child<UIGrid>(panel, "List Buttons");
+        leaderboard.audioSourceClickSFX = Child<AudioSource>(panel, "Click");
+        return leaderboard;
+    }
+
+    public static UIPanel Panel(GameObject parent, string name, bool active)
+    {
+        UIPanel panel = Child<UIPanel>(parent, name);
+        panel.gameObject.SetActive(active);
+        return panel;
+    }
+
+    /// <summary>A touch button: NGUI button with the 3D box that touches are cast against.</summary>
+    public static UIButton TouchButton(GameObject parent, string name, Vector3 localPosition)
+    {
+        UIButton button = Child<UIButton>(parent, name);
+        button.transform.localPosition = localPosition;
+        button.gameObject.AddComponent<BoxCollider>();
+        return button;
     }
 
     /// <summary>SetupGame and IntroHandler on one object, with the NGUI camera below it.</summary>

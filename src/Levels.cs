@@ -63,7 +63,7 @@ public static class Levels
 
         // Shows the rating scene instead of advancing, and levelIndex does not move, so the next
         // call advances.
-        if (PlayerPrefs.HasKey("RatedGame") == false && PlayerPrefs.GetInt("numberOfTimesPlayed") >= PlayerPrefs.GetInt("RatedGameAfterXPlays") &&
+        if (PlayerPrefs.HasKey("reviewProvided") == false && PlayerPrefs.GetInt("numberOfTimesPlayed") >= PlayerPrefs.GetInt("RatedGameAfterXPlays") &&
             Time.time > 90.0f)
         {
             SceneManager.LoadScene("ReviewGame");

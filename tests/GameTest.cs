@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -16,18 +17,25 @@ public abstract class GameTest : IDisposable
 {
     protected GameServer.GameService service;
 
+    /// <summary>The game's statics as at launch: plain values, and references that start empty.</summary>
+    static readonly (FieldInfo field, object value)[] launchStatics = typeof(GameGlobals).Assembly.GetTypes()
+        .Where(t => !t.IsGenericTypeDefinition)
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly)
+        .Select(f => (f, f.GetValue(null)))
+        .Where(p => p.Item2 == null || p.Item2.GetType().IsValueType || p.Item2 is string)
+        .ToArray();
+
     protected GameTest()
     {
         Engine.Reset();
         Engine.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
         Engine.dataPath = Path.Combine(Engine.persistentDataPath, "Assets");
         Application.openedURLs.Clear();
-        foreach (Type type in new[] { typeof(GameGlobals), typeof(Levels), typeof(GoogleAdsHandler) })
+        foreach (var (field, value) in launchStatics)
         {
-            type.TypeInitializer.Invoke(null, null);
+            field.SetValue(null, value);
         }
-        StoreHandler.m_StoreController = null;
-        StoreHandler.m_StoreExtensionProvider = null;
         // Nothing listens here, so every request fails as it does offline.
         Environment.SetEnvironmentVariable("WWW_HOST", "http://127.0.0.1:9");
     }
