@@ -11,6 +11,9 @@ public static class Scenes
             case "Intro":
                 BuildIntro();
                 break;
+            case "Menu":
+                BuildMenu();
+                break;
             default:
                 if (System.Array.IndexOf(Levels.levelNames, sceneName) >= 0)
                 {
@@ -18,6 +21,125 @@ public static class Scenes
                 }
                 break;
         }
+    }
+
+    /// <summary>
+    /// The main menu: SetupGame; the UIRoot object with MainMenu, its panels, grids, labels, buttons,
+    /// name input, fade and music, the store, the leaderboard, the level picker buttons, the pilot
+    /// panel and the controller helpers; the menu ball beside it.
+    /// </summary>
+    public static MainMenu BuildMenu()
+    {
+        new GameObject("Setup Game").AddComponent<SetupGame>();
+        MainCamera(new Vector3(0, 0, -10));
+
+        GameObject ball = new GameObject("Menu Ball") { tag = "Player" };
+        ball.AddComponent<Rigidbody2D>();
+        ball.AddComponent<CircleCollider2D>().radius = 0.25f;
+        ball.AddComponent<SpriteRenderer>();
+        PlayerAnimation animation = ball.AddComponent<PlayerAnimation>();
+        animation.regularSprite = Sprites("ball", 12);
+        animation.regularDanger = Sprites("ballDanger", 12);
+        ball.AddComponent<PlayerSetSizeForMenu>();
+
+        GameObject root = new GameObject("UI Root") { tag = "UIRoot", layer = LayerMask.NameToLayer("UI") };
+        UICamera uiCamera = Child<UICamera>(root, "Camera");
+        uiCamera.gameObject.AddComponent<Camera>();
+        uiCamera.transform.position = new Vector3(1000, 1000, -10);
+        root.AddComponent<RewiredNGUI>();
+
+        MainMenu menu = root.AddComponent<MainMenu>();
+        menu.uiRoot = root.AddComponent<UIRoot>();
+        menu.playerBall = ball;
+        menu.uiPanelMain = Child<UIPanel>(root, "Main");
+        menu.uiPanelSettings = Panel(root, "Settings", false);
+        menu.uiPanelSelectLevel = Panel(root, "Select Level", false);
+        menu.uiPanelSelectGameMode = Panel(root, "Select Game Mode", false);
+        menu.uiPanelNumberOfPlayers = Panel(root, "Number Of Players", false);
+        menu.uiPanelMoreGamesXbox = Panel(root, "More Games", false);
+        menu.uiPanelReviewPanel = Panel(root, "Review", false);
+        menu.uiPanelMainStorePanel = Panel(root, "Store", false);
+        menu.uiPanelStorePanelBuy = Child<UIPanel>(menu.uiPanelMainStorePanel.gameObject, "Buy");
+        menu.uiPanelStorePanelSuccessful = Panel(menu.uiPanelMainStorePanel.gameObject, "Purchase Done", false);
+        menu.uiPanelSetPlayerName = Panel(root, "Set Player Name", false);
+
+        GameObject main = menu.uiPanelMain.gameObject;
+        menu.uiGridMain = Child<UIGrid>(main, "Buttons");
+        GameObject mainButtons = menu.uiGridMain.gameObject;
+        menu.uiButtonChatWithDev = Child<UIButton>(mainButtons, "Chat With Dev");
+        menu.uiButtonAchievements = Child<UIButton>(mainButtons, "Achievements");
+        menu.uiButtonMoreGames = Child<UIButton>(mainButtons, "More Games");
+        menu.uiButtonStore = Child<UIButton>(mainButtons, "Store");
+        menu.uiButtonFacebook = Child<UIButton>(mainButtons, "Facebook");
+        menu.uiButtonNextSkinMain = Child<UIButton>(main, "Next Skin");
+        menu.lockedContainer = Child<UIWidget>(main, "Locked");
+        menu.uiLabelStarsRequried = Child<UILabel>(menu.lockedContainer.gameObject, "Stars Required");
+        menu.uiLabelVersion = Child<UILabel>(main, "Version");
+        menu.uiLabelLoading = Child<UILabel>(root, "Loading");
+        menu.uiLabelLoading.gameObject.SetActive(false);
+        menu.ui2DSpriteBackgroundScreenshot = Child<UI2DSprite>(root, "Background");
+        menu.audioSourceMenuMusic = Child<AudioSource>(root, "Menu Music");
+        menu.tweenAlphaFadeOut = Child<TweenAlpha>(root, "Fade");
+        menu.tweenAlphaFadeOut.gameObject.AddComponent<UIPanel>();
+        menu.tweenAlphaFadeOut.from = 1;
+        menu.tweenAlphaFadeOut.to = 0;
+        Child<DisableOnNotXbox>(main, "Controller Hints");
+        Child<DisableOnXboxOne>(main, "Touch And Mouse Hints");
+
+        GameObject settings = menu.uiPanelSettings.gameObject;
+        menu.uiGridSettings = Child<UIGrid>(settings, "Buttons");
+        menu.uiLabelAudioState = Child<UILabel>(menu.uiGridSettings.gameObject, "Sound");
+        menu.uiButtonChangePlayerName = Child<UIButton>(menu.uiGridSettings.gameObject, "Change Name");
+        menu.uiInputPlayerName = Child<UIInput>(menu.uiPanelSetPlayerName.gameObject, "Name Input");
+        menu.uiLabelPlayerName = Child<UILabel>(menu.uiInputPlayerName.gameObject, "Label");
+        menu.uiInputPlayerName.label = menu.uiLabelPlayerName;
+
+        GameObject levelGrid = Child<UIGrid>(menu.uiPanelSelectLevel.gameObject, "Levels").gameObject;
+        for (int i = 0; i < Levels.levelNames.Length + 2; i++)
+        {
+            LevelPickerHandler picker = Child<LevelPickerHandler>(levelGrid, "Level " + (i + 1));
+            picker.gameObject.AddComponent<UIButton>();
+            Child<UILabel>(picker.gameObject, "Number");
+            picker.levelIndex = i;
+            picker.mainMenu = menu;
+            picker.uiSpriteLevelLocked = Child<UISprite>(picker.gameObject, "Lock");
+            picker.uiSpriteStar = Child<UI2DSprite>(picker.gameObject, "Star");
+        }
+
+        StoreHandler store = Child<StoreHandler>(root, "Store Handler");
+        menu.storeHandler = store;
+        store.uiButtonRemoveAds = Child<UIButton>(mainButtons, "Remove Ads");
+        store.uiGridMainButtons = menu.uiGridMain;
+        GameObject buy = menu.uiPanelStorePanelBuy.gameObject;
+        store.uiLabelPrice = Child<UILabel>(buy, "Price");
+        store.uiButtonBuy = Child<UIButton>(buy, "Buy");
+        store.uiButtonRestore = Child<UIButton>(buy, "Restore");
+        store.uiLabelRestore = Child<UILabel>(store.uiButtonRestore.gameObject, "Label");
+        store.uiLabelFailedPurchase = Child<UILabel>(buy, "Purchase Failed");
+        store.uiLabelThanksForPurchase = Child<UILabel>(menu.uiPanelStorePanelSuccessful.gameObject, "Thanks");
+        store.uiLabelThanksForPurchase.gameObject.SetActive(false);
+
+        LeaderboardHandler leaderboard = Leaderboard(Child<UIPanel>(main, "Leaderboard").gameObject, Child<UIPanel>(main, "Leaderboard List").gameObject);
+        leaderboard.uiScrollView.gameObject.AddComponent<SetScrollSensitivityDesktop>();
+
+        UpdateNameHandler pilot = Child<UpdateNameHandler>(settings, "Pilot");
+        pilot.uiPanelParent = menu.uiPanelSettings;
+        pilot.uiPanelThis = Child<UIPanel>(pilot.gameObject, "Pilot Panel");
+        pilot.pilotName = Child<UILabel>(pilot.uiPanelThis.gameObject, "Pilot Name");
+        pilot.uiSpriteFlag = Child<UISprite>(pilot.uiPanelThis.gameObject, "Flag");
+        pilot.uiContryLabel = Child<UILabel>(pilot.uiPanelThis.gameObject, "Country");
+        pilot.uiSpriteFlag.atlas = Prefab("Flags Atlas").AddComponent<UIAtlas>();
+        foreach (string code in new[] { "br", "de", "es", "fi", "fr", "gb", "no", "se", "us" })
+        {
+            pilot.uiSpriteFlag.atlas.spriteList.Add(new UISpriteData { name = code });
+        }
+
+        XboxOneMainMenuGUIManager xbox = root.AddComponent<XboxOneMainMenuGUIManager>();
+        xbox.uiPanelXboxForcedSignInPanel = Panel(root, "Forced Sign In", true);
+        xbox.uiPanelMain = menu.uiPanelMain;
+        xbox.uiLabelSignInText = Child<UILabel>(xbox.uiPanelXboxForcedSignInPanel.gameObject, "Sign In Text");
+        xbox.uiLabelVersion = menu.uiLabelVersion;
+        return menu;
     }
 
     /// <summary>

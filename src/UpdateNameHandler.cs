@@ -38,8 +38,7 @@ public class UpdateNameHandler : MonoBehaviour
 
     public void OnNextFlag()
     {
-        // Stepping stops one short of the last list entry, so the final sprite is never reached.
-        if (currentSelectedFlagIndex + 1 < listFlags.size - 1)
+        if (currentSelectedFlagIndex + 1 < listFlags.size)
         {
             currentSelectedFlagIndex++;
             country = listFlags[currentSelectedFlagIndex];

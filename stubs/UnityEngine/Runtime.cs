@@ -136,6 +136,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Values[key] = value.ToString();
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetString(string key, string value) => Values[key] = value ?? string.Empty;
+        public static void DeleteKey(string key) => Values.Remove(key);
 
         public static void Save()
         {
