@@ -14,6 +14,10 @@ public static class Scenes
             case "Menu":
                 BuildMenu();
                 break;
+            case "Completed":
+            case "ReviewGame":
+                BuildSurvey(sceneName == "ReviewGame");
+                break;
             default:
                 if (System.Array.IndexOf(Levels.levelNames, sceneName) >= 0)
                 {
@@ -140,6 +144,19 @@ public static class Scenes
         xbox.uiLabelSignInText = Child<UILabel>(xbox.uiPanelXboxForcedSignInPanel.gameObject, "Sign In Text");
         xbox.uiLabelVersion = menu.uiLabelVersion;
         return menu;
+    }
+
+    /// <summary>
+    /// The game-completed survey (Completed) or the rating question alone (ReviewGame).
+    /// </summary>
+    public static GameCompletedSurveyHandler BuildSurvey(bool rateOnly)
+    {
+        GameObject root = new GameObject("UI Root") { tag = "UIRoot", layer = LayerMask.NameToLayer("UI") };
+        Child<UICamera>(root, "Camera").gameObject.AddComponent<Camera>();
+        GameCompletedSurveyHandler survey = root.AddComponent<GameCompletedSurveyHandler>();
+        survey.uiPanelSurvey = Panel(root, "Survey", !rateOnly);
+        survey.uiPanelRate = Panel(root, "Rate", rateOnly);
+        return survey;
     }
 
     /// <summary>

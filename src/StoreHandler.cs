@@ -163,6 +163,8 @@ public class StoreHandler : MonoBehaviour, IStoreListener {
 	public void LogToServer(string header, string data){
 		this.logToServerHeader = header;
 		this.logToServerData = data;
+
+		StartCoroutine("LogToServerCo");
 	}
 	
 	IEnumerator LogToServerCo(){

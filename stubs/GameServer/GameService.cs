@@ -140,7 +140,7 @@ namespace GameServer
                 {
                     int.TryParse(Field(form, "numberOfRecordsRequested"), out int count);
                     List<RankEntry> entries = Board(Field(form, "gameName")).Take(count).ToList();
-                    StringBuilder sb = new StringBuilder("ok|count=" + entries.Count + "|");
+                    StringBuilder sb = new StringBuilder("ok|");
                     foreach (RankEntry e in entries)
                     {
                         sb.Append("name=" + e.name + ";points=" + e.points + ";unique=" + e.uniqueID + ";country=" + e.country + ";additionalData=" + e.additionalData + "|");
