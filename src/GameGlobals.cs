@@ -500,7 +500,7 @@ public static class GameGlobals
         bool allLevelsUnlocked = true;
         bool allLevelsHaveStar = true;
         int levelsUnlockedCounter = 0;
-        int levelsMissingStarCounter = 0;
+        int levelsWithStarCounter = 0;
         
         for (int i = 0; i < Levels.levelNames.Length; i++)
         {
@@ -508,9 +508,9 @@ public static class GameGlobals
             {
                 allLevelsHaveStar = false;
             }
-            if (!PlayerPrefs.HasKey(Levels.levelNames[i]+"_star"))
+            if (PlayerPrefs.HasKey(Levels.levelNames[i]+"_star"))
             {
-                levelsMissingStarCounter++;
+                levelsWithStarCounter++;
             }
             if (!PlayerPrefs.HasKey(Levels.levelNames[i]+"_unlocked"))
             {
@@ -562,8 +562,8 @@ public static class GameGlobals
          }                             
 
 
-        // Built from levelsMissingStarCounter, which counts levels without a star key.
-        float levelStarProgress = (levelsMissingStarCounter / (Levels.levelNames.Length * 1f)) * 100f;
+        // Percent of levels with a star key, reported like the level progress above.
+        float levelStarProgress = (levelsWithStarCounter / (Levels.levelNames.Length * 1f)) * 100f;
         diff = levelStarProgress - GooglePlayGames.PlayGamesPlatform.Instance.GetAchievement("YOUR_ACHIEVEMENT_ID_7").CurrentSteps;
         CGUtils.DebugLog("Diff on star progress reporting: " + diff);
         if ((Mathf.RoundToInt(diff)) > 0)

@@ -142,6 +142,10 @@ public class InGameScreenTransitionHandler : MonoBehaviour
                     PlayerPrefs.Save();
                 }
             }            
+            else if (!GameGlobals.isLowFillRateAlreadyReported)
+            {
+                StartCoroutine(LogNoFillToServerCo());
+            }
         }
     }
 
