@@ -14,6 +14,9 @@ public static class Scenes
             case "Menu":
                 BuildMenu();
                 break;
+            case "Sports_Basketball":
+                BuildBasketball();
+                break;
             case "Completed":
             case "ReviewGame":
                 BuildSurvey(sceneName == "ReviewGame");
@@ -144,6 +147,59 @@ public static class Scenes
         xbox.uiLabelSignInText = Child<UILabel>(xbox.uiPanelXboxForcedSignInPanel.gameObject, "Sign In Text");
         xbox.uiLabelVersion = menu.uiLabelVersion;
         return menu;
+    }
+
+    /// <summary>
+    /// Basketball: four balls (PlayerInput removes those past the player count), a moving hoop with
+    /// its detectors and rim, the GUI with one scoreboard label per player, and the match handler.
+    /// </summary>
+    public static void BuildBasketball()
+    {
+        new GameObject("Setup Game").AddComponent<SetupGame>();
+        MainCamera(new Vector3(0, 4, -10));
+        Block("Floor", new Vector3(0, -0.5f, 0), new Vector2(30, 1));
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject ball = Ball(new Vector3(-6 + 4 * i, 0.25f, 0), i);
+            ball.AddComponent<PlayerCheckGoal>().audioSourceScore = Child<AudioSource>(ball, "Score Sound");
+            ball.AddComponent<PlayerSetBGColor>().spriteRendererBG = Child<SpriteRenderer>(ball, "Background");
+        }
+
+        GameObject hoop = new GameObject("Hoop");
+        SportsMoveBasketballHoop mover = hoop.AddComponent<SportsMoveBasketballHoop>();
+        mover.spriteRendererBackboard = Child<SpriteRenderer>(hoop, "Backboard");
+        mover.hoopPositions = new Transform[3];
+        for (int i = 0; i < mover.hoopPositions.Length; i++)
+        {
+            mover.hoopPositions[i] = new GameObject("Hoop Position " + i).transform;
+            mover.hoopPositions[i].position = new Vector3(-5 + 5 * i, 5, 0);
+        }
+        Detector(hoop, "GoalDetector", new Vector3(0, 0.5f, 0));
+        Detector(hoop, "GoalBottomDetector", new Vector3(0, -0.5f, 0));
+        GameObject rim = Child<BoxCollider2D>(hoop, "Rim").gameObject;
+        rim.tag = "BasketBallRimDetector";
+        rim.transform.localPosition = new Vector3(-0.8f, 0, 0);
+        rim.GetComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.2f);
+
+        InGameGuiHandler gui = InGameGui();
+        for (int i = 0; i < 4; i++)
+        {
+            UILabel score = Child<UILabel>(gui.uiPanelScoreboard.gameObject, "Score Player " + (i + 1));
+            score.gameObject.AddComponent<UIHandlerPlayerScore>().playerNumber = i;
+        }
+
+        SportsGameHandler match = new GameObject("Sports Game Handler").AddComponent<SportsGameHandler>();
+        match.matchStartsAudioSource = Child<AudioSource>(match.gameObject, "Match Starts");
+        match.matchOverAudioSource = Child<AudioSource>(match.gameObject, "Match Over");
+    }
+
+    static void Detector(GameObject hoop, string tag, Vector3 localPosition)
+    {
+        BoxCollider2D detector = Child<BoxCollider2D>(hoop, tag);
+        detector.gameObject.tag = tag;
+        detector.isTrigger = true;
+        detector.size = new Vector2(1.2f, 0.3f);
+        detector.transform.localPosition = localPosition;
     }
 
     /// <summary>

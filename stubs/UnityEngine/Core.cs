@@ -119,6 +119,9 @@ namespace UnityEngine
             foreach (Transform child in g.transform.children) Collect(child.gameObject, includeInactive, found);
         }
 
+        public static GameObject Find(string name) =>
+            Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+
         public static GameObject FindGameObjectWithTag(string tag) =>
             Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 
@@ -204,6 +207,7 @@ namespace UnityEngine
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
+        public Transform Find(string childName) => children.FirstOrDefault(c => c.gameObject.name == childName);
     }
 
     public class YieldInstruction { }
