@@ -14,6 +14,12 @@ public static class Scenes
             case "Menu":
                 BuildMenu();
                 break;
+            case "Endless_RollRight":
+                BuildEndless();
+                break;
+            case "SurvivorFallingPlatforms":
+                BuildSurvivor();
+                break;
             case "Sports_Basketball":
                 BuildBasketball();
                 break;
@@ -147,6 +153,80 @@ public static class Scenes
         xbox.uiLabelSignInText = Child<UILabel>(xbox.uiPanelXboxForcedSignInPanel.gameObject, "Sign In Text");
         xbox.uiLabelVersion = menu.uiLabelVersion;
         return menu;
+    }
+
+    /// <summary>
+    /// Endless run: the level builder with its pieces, flag and end piece, the camera that follows
+    /// ahead of the ball, the distance measure, the right wall that endless removes, and the music.
+    /// </summary>
+    public static void BuildEndless()
+    {
+        new GameObject("Setup Game").AddComponent<SetupGame>();
+        MainCamera(new Vector3(0, 2, -10)).gameObject.AddComponent<FollowPlayer>();
+        Block("Ground", new Vector3(1240, -0.5f, 0), new Vector2(2600, 1));
+        Block("Right Wall", new Vector3(20, 5, 0), new Vector2(1, 20)).AddComponent<RemoveRightBoundryOnEndless>();
+        LevelBall(new Vector3(0, 0.25f, 0), 0).AddComponent<MeasureDistanceTravelled>();
+
+        EndlessLevelBuilder builder = new GameObject("Level Builder").AddComponent<EndlessLevelBuilder>();
+        builder.levelPieces = new GameObject[3];
+        for (int i = 0; i < builder.levelPieces.Length; i++)
+        {
+            builder.levelPieces[i] = Prefab("Piece " + (char)('A' + i));
+            builder.levelPieces[i].tag = "Piece";
+            Child<BoxCollider2D>(builder.levelPieces[i], "Platform").transform.localPosition = new Vector3(0, 3 + i, 0);
+        }
+        builder.flag = Prefab("Flag");
+        Flag(new Vector3(0, 2.8f, 0)).transform.SetParent(builder.flag.transform, false);
+        Engine.MakePrefab(builder.flag);
+        builder.endPiece = Prefab("End Piece");
+        builder.endPiece.AddComponent<BoxCollider2D>().size = new Vector2(1, 20);
+        InGameGui();
+        Music();
+    }
+
+    /// <summary>
+    /// Survivor: the rising killer floor, the pooled tile groups spawned above the camera, the
+    /// falling spikes, the start floor and the ball, the GUI and the music.
+    /// </summary>
+    public static void BuildSurvivor()
+    {
+        new GameObject("Setup Game").AddComponent<SetupGame>();
+        GameObject killer = Block("BottomKillerPlatform", new Vector3(0, -5, 0), new Vector2(20, 1), "Death");
+        killer.AddComponent<Rigidbody2D>().isKinematic = true;
+        killer.AddComponent<BottomPlatformSurvivorHandler>();
+        Camera camera = MainCamera(new Vector3(0, 0, -10));
+        camera.GetComponent<CameraHandler>().bottomPlatformTransform = killer.transform;
+        SurvivorFallingGameHandler spawner = camera.gameObject.AddComponent<SurvivorFallingGameHandler>();
+        spawner.prefabsToSpawn = new GameObject[2];
+        for (int i = 0; i < spawner.prefabsToSpawn.Length; i++)
+        {
+            spawner.prefabsToSpawn[i] = Prefab("Tile Group " + i);
+            spawner.prefabsToSpawn[i].tag = "TileGroup";
+            Child<BoxCollider2D>(spawner.prefabsToSpawn[i], "Tile").transform.localPosition = new Vector3(-3 + 6 * i, 0, 0);
+        }
+        Block("Start Floor", new Vector3(0, -0.5f, 0), new Vector2(6, 1));
+        LevelBall(new Vector3(0, 0.25f, 0), 0);
+
+        AvoidanceHandler spikes = new GameObject("Spikes").AddComponent<AvoidanceHandler>();
+        spikes.startPositionX = -8f;
+        spikes.startPositionY = 12f;
+        spikes.objectToSpawn = Prefab("Spike");
+        spikes.objectToSpawn.tag = "Death";
+        spikes.objectToSpawn.AddComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.5f);
+        spikes.objectToSpawn.AddComponent<FallMovementHandler>();
+        InGameGui();
+        Music();
+    }
+
+    /// <summary>The music handler with its intro loop, playing from the start, and main theme.</summary>
+    public static MusicHandler Music()
+    {
+        MusicHandler music = new GameObject("Music").AddComponent<MusicHandler>();
+        music.audioSourceLoopingIntroMusic = Child<AudioSource>(music.gameObject, "Intro Loop");
+        music.audioSourceLoopingIntroMusic.volume = 0.2f;
+        music.audioSourceLoopingIntroMusic.Play();
+        music.audioSourceMainMusic = Child<AudioSource>(music.gameObject, "Main Theme");
+        return music;
     }
 
     /// <summary>
