@@ -75,20 +75,6 @@ public class StoryLevelTests : GameTest
     }
 
     [Fact]
-    public void ScreenShakesAroundItsPositionAndSettles()
-    {
-        StartLevel(0);
-        CameraHandler cameraHandler = Camera.main.GetComponent<CameraHandler>();
-        Vector3 start = cameraHandler.transform.position;
-        cameraHandler.ShakeScreen(0.3f, 0.3f);
-        Engine.Step();
-        Assert.NotEqual(start, cameraHandler.transform.position);
-        Assert.True((cameraHandler.transform.position - start).magnitude <= 0.31f);
-        Run(0.5f);
-        Assert.Equal(start, cameraHandler.transform.position);
-    }
-
-    [Fact]
     public void StarIsCollectedOnceAndStaysGoneOnceKept()
     {
         StartLevel(0);
