@@ -174,6 +174,7 @@ public static class Scenes
             builder.levelPieces[i] = Prefab("Piece " + (char)('A' + i));
             builder.levelPieces[i].tag = "Piece";
             Child<BoxCollider2D>(builder.levelPieces[i], "Platform").transform.localPosition = new Vector3(0, 3 + i, 0);
+            Engine.MakePrefab(builder.levelPieces[i]);
         }
         builder.flag = Prefab("Flag");
         Flag(new Vector3(0, 2.8f, 0)).transform.SetParent(builder.flag.transform, false);
@@ -186,7 +187,8 @@ public static class Scenes
 
     /// <summary>
     /// Survivor: the rising killer floor, the pooled tile groups spawned above the camera, the
-    /// falling spikes, the start floor and the ball, the GUI and the music.
+    /// falling spikes, the start floor and four balls (PlayerInput removes those past the player
+    /// count), the GUI and the music.
     /// </summary>
     public static void BuildSurvivor()
     {
@@ -203,9 +205,13 @@ public static class Scenes
             spawner.prefabsToSpawn[i] = Prefab("Tile Group " + i);
             spawner.prefabsToSpawn[i].tag = "TileGroup";
             Child<BoxCollider2D>(spawner.prefabsToSpawn[i], "Tile").transform.localPosition = new Vector3(-3 + 6 * i, 0, 0);
+            Engine.MakePrefab(spawner.prefabsToSpawn[i]);
         }
         Block("Start Floor", new Vector3(0, -0.5f, 0), new Vector2(6, 1));
-        LevelBall(new Vector3(0, 0.25f, 0), 0);
+        for (int i = 0; i < 4; i++)
+        {
+            LevelBall(new Vector3(-2.25f + 1.5f * i, 0.25f, 0), i);
+        }
 
         AvoidanceHandler spikes = new GameObject("Spikes").AddComponent<AvoidanceHandler>();
         spikes.startPositionX = -8f;
@@ -372,8 +378,9 @@ public static class Scenes
     {
         GameObject gui = new GameObject("UI Root") { tag = "UIRoot", layer = LayerMask.NameToLayer("UI") };
         gui.AddComponent<UIRoot>();
+        gui.transform.position = new Vector3(1000, 1000, 0);
         GameObject uiCamera = Child<UICamera>(gui, "Camera").gameObject;
-        uiCamera.transform.position = new Vector3(1000, 1000, -10);
+        uiCamera.transform.localPosition = new Vector3(0, 0, -10);
         uiCamera.AddComponent<Camera>();
         gui.AddComponent<AudioSource>();
 
@@ -437,6 +444,7 @@ public static class Scenes
             Child<UILabel>(row, label);
         }
         Child<UISprite>(row, "flag");
+        Engine.MakePrefab(row);
         leaderboard.highScoreItemGameObject = row;
         leaderboard.uiScrollView = Child<UIScrollView>(panel, "Scroll View");
         leaderboard.uiHighScoreGrid = Child<UIGrid>(leaderboard.uiScrollView.gameObject, "Grid");

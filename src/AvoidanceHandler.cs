@@ -36,6 +36,7 @@ public class AvoidanceHandler : MonoBehaviour
             fallMovementHandlers[i] = spawnedObjects[i].GetComponent<FallMovementHandler>();
         }
         InvokeRepeating("ReduceSpawnDelay", 4.0f, 4.0f);
+        lastTimeSpikeActivated = Time.time;
     }
 
     // Update is called once per frame

@@ -75,7 +75,7 @@ public class GameCompletedSurveyHandler : MonoBehaviour
 
     public void OnNewsletterClicked()
     {
-        Application.OpenURL(" https://newsletter.example/signup");
+        Application.OpenURL("https://newsletter.example/signup");
     }
 
     private IEnumerator SetSurveyResponse()

@@ -196,6 +196,7 @@ public static class GameGlobals
         //Reset timer modes variables
         isTimeAttackRecord = false;
         finnishedTime = 0;
+        totalTime = 0;
 
         //Reset survivor mode variables
         isBlocksFallingSurvivor = false;

@@ -615,7 +615,7 @@ public class InGameGuiHandler : MonoBehaviour {
     {
         uiLabelGameOverTime.text = "Score " + GameGlobals.playerScore;
 
-        // Sports mode only shows its local best and does not touch the leaderboard.
+        // The match's score is sent to the leaderboard by SportsGameHandler when the match ends.
         if (GameGlobals.playerScore > PlayerPrefs.GetInt("bestScore_" + SceneManager.GetActiveScene().name + "_v" + GameGlobals.highScoreVersion))
         {
             PlayerPrefs.SetInt("bestScore_" + SceneManager.GetActiveScene().name + "_v" + GameGlobals.highScoreVersion

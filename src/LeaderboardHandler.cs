@@ -74,32 +74,21 @@ public class LeaderboardHandler : MonoBehaviour
             if (GameGlobals.gameMode == GameModes.normal)
             {
                 leaderboardType = LeaderboardType.NORMAL;
-
-                uiLabelExplainerTexttimeLabel.text = "Total Time";
-                uiLabelExplainerTextCompleteLevels.text = "Levels\nbeat";
             }
 
             if (GameGlobals.gameMode == GameModes.endless)
             {
                 leaderboardType = LeaderboardType.ENDLESSRUNNER;
-
-                uiLabelExplainerTexttimeLabel.text = "Distance";
-                uiLabelExplainerTextCompleteLevels.text = string.Empty;
             }
             if (GameGlobals.gameMode == GameModes.survivor)
             {
                 leaderboardType = LeaderboardType.SURVIVOR;
-
-                uiLabelExplainerTexttimeLabel.text = "Time";
-                uiLabelExplainerTextCompleteLevels.text = string.Empty;
             }
             if (GameGlobals.gameMode == GameModes.sports)
             {
                 leaderboardType = LeaderboardType.BASKETBALL;
-
-                uiLabelExplainerTexttimeLabel.text = "Score";
-                uiLabelExplainerTextCompleteLevels.text = string.Empty;
             }
+            UpdateLeaderBoardTextsAndBestScores();
         }
 
         // Centering counts as done only when the centering animation reports that it has finished.
@@ -214,9 +203,37 @@ public class LeaderboardHandler : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// Writes the header with the list type shown and the explainer labels with its columns.
+    /// </summary>
     public void UpdateLeaderBoardTextsAndBestScores()
     {
         CGUtils.DebugLog("UpdateLeaderBoardTextsAndBestScores() type: " + leaderboardType.ToString());
+
+        if (leaderboardType == LeaderboardType.NORMAL)
+        {
+            uILabelLeaderboardHeader.text = "Story";
+            uiLabelExplainerTexttimeLabel.text = "Total Time";
+            uiLabelExplainerTextCompleteLevels.text = "Levels\nbeat";
+        }
+        if (leaderboardType == LeaderboardType.ENDLESSRUNNER)
+        {
+            uILabelLeaderboardHeader.text = "Endless";
+            uiLabelExplainerTexttimeLabel.text = "Distance";
+            uiLabelExplainerTextCompleteLevels.text = string.Empty;
+        }
+        if (leaderboardType == LeaderboardType.SURVIVOR)
+        {
+            uILabelLeaderboardHeader.text = "Survivor";
+            uiLabelExplainerTexttimeLabel.text = "Time";
+            uiLabelExplainerTextCompleteLevels.text = string.Empty;
+        }
+        if (leaderboardType == LeaderboardType.BASKETBALL)
+        {
+            uILabelLeaderboardHeader.text = "Basketball";
+            uiLabelExplainerTexttimeLabel.text = "Score";
+            uiLabelExplainerTextCompleteLevels.text = string.Empty;
+        }
     }
 
     public void GetLeaderboard()

@@ -126,7 +126,7 @@ public class MainMenu : MonoBehaviour
 			audioSourceMenuMusic.volume = Mathf.Lerp (audioSourceMenuMusic.volume, 0.0f, Time.deltaTime);
 		}
 
-		if (Input.GetKeyDown (KeyCode.Escape) == true || Input.GetButtonDown ("Fire2") == true || Input.GetKey (KeyCode.B) == true) {
+		if (Input.GetKeyDown (KeyCode.Escape) == true || Input.GetButtonDown ("Fire2") == true || Input.GetKeyDown (KeyCode.B) == true) {
             if (uiPanelSelectGameMode.gameObject.activeInHierarchy == true) {
                 HideAllPanels();
 
@@ -294,14 +294,18 @@ public class MainMenu : MonoBehaviour
     {
         GameGlobals.numberOfPlayers = 1;
         GameGlobals.gameMode = GameModes.survivor;
-        StartSurvivor();
+        HideAllPanels();
+
+        uiPanelNumberOfPlayers.gameObject.SetActive(true);
     }
 
     public void OnBasketballSelected()
     {
         GameGlobals.numberOfPlayers = 1;
         GameGlobals.gameMode = GameModes.sports;
-        StartBasketBall();
+        HideAllPanels();
+
+        uiPanelNumberOfPlayers.gameObject.SetActive(true);
     }
 
     public void OnStart1Player()
@@ -416,7 +420,7 @@ public class MainMenu : MonoBehaviour
 	{
         HideAllPanels();
 
-        if (Application.platform != RuntimePlatform.WSAPlayerARM ||
+        if (Application.platform != RuntimePlatform.WSAPlayerARM &&
            Application.platform != RuntimePlatform.WSAPlayerX86) {
 
             uiPanelReviewPanel.gameObject.SetActive(true);
@@ -535,6 +539,8 @@ public class MainMenu : MonoBehaviour
 
     public void OnUpdate()
 	{
+        OSCommunication.FireRequestUpdate();
+
         #if UNITY_ANDROID
 
         AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.IO;
 
 /// <summary>
 /// Pops the ball on contact with a Death or DeathNoFaceChange object and fails the level once every
@@ -83,6 +84,11 @@ public class PlayerCheckDeathHit : MonoBehaviour {
         {
             // The counter is persisted once per failed level, not once per player.
             PlayerPrefs.SetInt("playerDeathCounter", PlayerPrefs.GetInt("playerDeathCounter") + 1);
+
+            // The main menu shows the last death as its background
+            ScreenCapture.CaptureScreenshot(Path.Combine(Application.persistentDataPath, "lastDeath.png"));
+            PlayerPrefs.SetInt("LastDeathTextureWidth", Screen.width);
+            PlayerPrefs.SetInt("LastDeathTextureHeight", Screen.height);
             PlayerPrefs.Save();
 
             CGUtils.DebugLog("playerDeathCounter=" + PlayerPrefs.GetInt("playerDeathCounter"));

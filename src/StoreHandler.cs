@@ -8,6 +8,7 @@ public class StoreHandler : MonoBehaviour, IStoreListener {
 	public static IStoreController m_StoreController;
 	public static IExtensionProvider m_StoreExtensionProvider;
 	public static IAppleExtensions m_AppleExtensions;
+	private static StoreHandler current; //the store keeps the first StoreHandler as its listener, its answers go on to the one on screen
 
 	[Header("Button from main menu")]
 	public UIButton uiButtonRemoveAds;
@@ -31,6 +32,7 @@ public class StoreHandler : MonoBehaviour, IStoreListener {
 	private string logToServerData = string.Empty;
 
 	private void Awake(){
+		current = this;
 		uiLabelFailedPurchase.gameObject.SetActive (false);
 		this.uiButtonBuy.isEnabled = false;
 		this.uiButtonRemoveAds.gameObject.SetActive (false);
@@ -138,6 +140,9 @@ public class StoreHandler : MonoBehaviour, IStoreListener {
 	}
 	
 	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {
+		if (current != this) {
+			return current.ProcessPurchase (args);
+		}
 		CGUtils.DebugLog ("PurchaseProcessingResult : " + args.purchasedProduct.receipt);
 		
 		GameGlobals.isNoAdsIAPowned = true;
@@ -151,6 +156,10 @@ public class StoreHandler : MonoBehaviour, IStoreListener {
 	}
 	
 	public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason) {
+		if (current != this) {
+			current.OnPurchaseFailed (product, failureReason);
+			return;
+		}
 		CGUtils.DebugLog (string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));	
 		this.uiLabelFailedPurchase.gameObject.SetActive(true);
 		this.uiLabelFailedPurchase.text = "PURCHASE FAILED, TRY AGAIN OR EMAIL SUPPORT@GAMESTUDIO.EXAMPLE";

@@ -155,11 +155,15 @@ public class AdsStoreTests : GameTest
     }
 
     [Fact]
-    public void UnpaidStoreFailsThePurchaseAndAnApprovedOneRemovesAds()
+    public void AfterALevelUnpaidStoreFailsThePurchaseAndAnApprovedOneRemovesAds()
     {
         GameServer.GameService s = StartService();
         LoadScene("Menu");
         Engine.Step();
+        Object.FindObjectOfType<MainMenu>().OnStartLevelClicked();
+        Run(3.5f);
+        Gui.OnMainMenuClicked();
+        Run(0.1f);
         MainMenu menu = Object.FindObjectOfType<MainMenu>();
         StoreHandler store = menu.storeHandler;
         Assert.Equal("REMOVE ADS = $0.99", store.uiLabelPrice.text);

@@ -57,21 +57,31 @@ public class BallControlTests : GameTest
         Assert.True(body.velocity.y > 1f);
     }
 
-    [Fact]
-    public void JumpTouchButtonJumps()
+    static void Touch(UIButton button)
     {
-        GameObject ball = BallOnFloor();
-        GameObject uiCamera = new GameObject("UI Camera");
-        uiCamera.transform.position = new Vector3(100, 100, -10);
-        uiCamera.AddComponent<Camera>();
-        uiCamera.AddComponent<UICamera>();
-        GameObject jumpButton = new GameObject("Control - Jump") { layer = LayerMask.NameToLayer("UI") };
-        jumpButton.transform.position = new Vector3(102, 98, 0);
-        jumpButton.AddComponent<BoxCollider>();
-        Engine.Step();
-
-        Vector3 screen = UICamera.currentCamera.WorldToScreenPoint(jumpButton.transform.position);
+        Vector3 screen = UICamera.currentCamera.WorldToScreenPoint(button.transform.position);
+        Assert.InRange(screen.x, 0, Screen.width);
+        Assert.InRange(screen.y, 0, Screen.height);
+        Engine.touches.Clear();
         Engine.touches.Add(new Touch { position = new Vector2(screen.x, screen.y), phase = TouchPhase.Stationary });
+    }
+
+    [Fact]
+    public void TouchButtonsOfTheLevelRollAndJump()
+    {
+        LoadScene("Menu");
+        Engine.touches.Add(new Touch { position = new Vector2(10, 10), phase = TouchPhase.Began });
+        Engine.Step();
+        Engine.touches.Clear();
+        Levels.LoadLevel(0);
+        Run(0.6f);
+        InGameGuiHandler gui = Object.FindObjectOfType<InGameGuiHandler>();
+        GameObject ball = GameObject.FindGameObjectWithTag("Player");
+
+        Touch(gui.uiButtonRight);
+        Run(0.5f);
+        Assert.True(ball.transform.position.x > 0.5f);
+        Touch(gui.uiButtonJump);
         Run(0.2f);
         Assert.True(ball.transform.position.y > 0.8f);
     }

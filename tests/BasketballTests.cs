@@ -7,12 +7,15 @@ public class BasketballTests : GameTest
 {
     GameObject hoop;
 
+    /// <summary>Menu, basketball, then the number of players.</summary>
     GameObject StartMatch(int players)
     {
-        SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
-        SceneManager.LoadScene("Sports_Basketball");
+        LoadScene("Menu");
         Engine.Step();
-        GameGlobals.numberOfPlayers = players;
+        MainMenu menu = Object.FindObjectOfType<MainMenu>();
+        menu.OnBasketballSelected();
+        new System.Action[] { menu.OnStart1Player, menu.OnStart2Player, menu.OnStart3Player, menu.OnStart4Player }[players - 1]();
+        Engine.Step();
         Engine.Step();
         Engine.Step();
         hoop = GameObject.Find("Hoop");
@@ -34,8 +37,10 @@ public class BasketballTests : GameTest
     }
 
     [Fact]
-    public void TwoPlayerMatchScoresCountsDownAndEnds()
+    public void TwoPlayerMatchScoresCountsDownAndEndsOnTheBoard()
     {
+        PlayerPrefs.SetString("playerUniqueID", "me-id");
+        GameServer.GameService s = StartService();
         GameObject ball = StartMatch(2);
         InGameGuiHandler gui = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<InGameGuiHandler>();
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("Player").Length);
@@ -62,6 +67,8 @@ public class BasketballTests : GameTest
         Assert.Equal("Score 3", gui.uiLabelGameOverTime.text);
         Assert.Equal(3, PlayerPrefs.GetInt("bestScore_Sports_Basketball_v1"));
         Assert.Equal(CGUtils.GetGameOverMessageBasketball(3), gui.uiLabelGameOverTotalTime.text);
+        Engine.Step();
+        Assert.Equal(3, s.boards["SuperJumpyBall_Sports_Basketball_v1"]["me-id"].points);
     }
 
     [Fact]

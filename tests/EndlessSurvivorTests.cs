@@ -78,6 +78,10 @@ public class EndlessSurvivorTests : GameTest
         Assert.Equal(CGUtils.GetGameOverMessage(distance), Gui.uiLabelGameOverTotalTime.text);
         Run(2f);
         Assert.True(Music.audioSourceMainMusic.volume < 0.5f);
+
+        SceneManager.LoadScene("Menu");
+        Engine.Step();
+        Assert.Null(GameObject.Find("Platform"));
     }
 
     [Fact]
@@ -124,6 +128,27 @@ public class EndlessSurvivorTests : GameTest
         Assert.Equal("Time " + Levels.CovertEndlessScoreToTime(seconds), Gui.uiLabelGameOverTime.text);
         Assert.Equal(seconds, PlayerPrefs.GetInt("SurvivorFallingPlatforms_surviorBestScore_v1"));
         Assert.Equal(CGUtils.GetGameOverMessageSurvivor(seconds), Gui.uiLabelGameOverTotalTime.text);
+    }
+
+    [Fact]
+    public void SurvivorLateInTheGameStartsItsSpikesAndTimeAfresh()
+    {
+        LoadScene("Menu");
+        Run(100f);
+        MainMenu menu = Object.FindObjectOfType<MainMenu>();
+        menu.OnSurivorSelected();
+        menu.OnStart1Player();
+        Run(0.6f);
+        RollBriefly();
+        Run(3f);
+        Assert.DoesNotContain(Object.FindObjectOfType<AvoidanceHandler>().fallMovementHandlers, s => s.isFalling);
+        Run(14f);
+        Assert.True(GameGlobals.totalTime > 5f);
+
+        Gui.OnRestartClicked();
+        Run(12f);
+        Assert.Equal(GameState.levelCompleted, GameGlobals.gameState);
+        Assert.Equal("Time 0:00", Gui.uiLabelGameOverTime.text);
     }
 
     [Fact]

@@ -140,10 +140,41 @@ public class MenuDeviceTests : GameTest
         string[] shots = Directory.GetFiles(Path.Combine(Application.dataPath, "screenshots"), "*.png");
         Assert.Single(shots);
 
-        File.Copy(shots[0], Path.Combine(Application.persistentDataPath, "lastDeath.png"));
-        PlayerPrefs.SetInt("LastDeathTextureWidth", 1);
-        PlayerPrefs.SetInt("LastDeathTextureHeight", 1);
         MainMenu menu = OpenMenu();
-        Assert.Equal(1, menu.ui2DSpriteBackgroundScreenshot.sprite2D.texture.width);
+        Assert.Null(menu.ui2DSpriteBackgroundScreenshot.sprite2D);
+        Levels.LoadLevel(0);
+        Run(0.5f);
+        Scenes.Block("Spikes", new Vector3(1, 0.25f, 0), new Vector2(0.5f, 0.5f), "Death");
+        ReInput.players.GetPlayer(0).SetAxis("Horizontal", 1);
+        Run(1f);
+        ReInput.players.GetPlayer(0).SetAxis("Horizontal", 0);
+        Run(3f);
+        Object.FindObjectOfType<InGameGuiHandler>().OnMainMenuClicked();
+        Run(0.1f);
+        Texture2D lastDeath = Object.FindObjectOfType<MainMenu>().ui2DSpriteBackgroundScreenshot.sprite2D.texture;
+        Assert.Equal(1920, lastDeath.width);
+        Assert.Equal(1080, lastDeath.height);
+    }
+
+    [Fact]
+    public void ReviewAndUpdateTellThePlatformAndOpenTheStorePage()
+    {
+        System.Collections.Generic.List<string> raised = new System.Collections.Generic.List<string>();
+        OSCommunication.RequestReview += (s, e) => raised.Add("RequestReview");
+        OSCommunication.RequestUpdate += (s, e) => raised.Add("RequestUpdate");
+        MainMenu menu = OpenMenu();
+        menu.OnOpenReviewPanel();
+        Assert.True(menu.uiPanelReviewPanel.gameObject.activeSelf);
+        Assert.Empty(raised);
+
+        Engine.platform = RuntimePlatform.WSAPlayerX86;
+        menu.OnOpenReviewPanel();
+        Assert.False(menu.uiPanelReviewPanel.gameObject.activeSelf);
+        Assert.Equal(new[] { "market://details?id=com.studio.example.SuperJumpyBall" }, Application.openedURLs);
+
+        menu.OnUpdate();
+        Assert.Equal(new[] { "RequestReview", "RequestUpdate" }, raised);
+        Assert.Equal(2, Application.openedURLs.Count);
+        Assert.True(menu.uiPanelMain.gameObject.activeSelf);
     }
 }

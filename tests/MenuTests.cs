@@ -67,12 +67,14 @@ public class MenuTests : GameTest
         Back();
         Assert.Equal(menu.uiPanelMain, OnlyActivePanel());
 
-        GameGlobals.gameMode = GameModes.sports;
-        menu.OnOpenGameModeSelect();
-        menu.uiPanelNumberOfPlayers.gameObject.SetActive(true);
-        menu.uiPanelSelectGameMode.gameObject.SetActive(false);
+        menu.OnBasketballSelected();
         Engine.SetButton("Fire2", true);
         Engine.Step();
+        Assert.Equal(menu.uiPanelSelectGameMode, OnlyActivePanel());
+
+        menu.OnOpenLevelSelect();
+        Engine.SetKey(KeyCode.B, true);
+        Run(0.05f);
         Assert.Equal(menu.uiPanelSelectGameMode, OnlyActivePanel());
     }
 
@@ -191,24 +193,25 @@ public class MenuTests : GameTest
 
     [Theory]
     [InlineData("endless", 1, "Endless_RollRight")]
-    [InlineData("survivor", 1, "SurvivorFallingPlatforms")]
-    [InlineData("basketball", 1, "Sports_Basketball")]
-    [InlineData("basketball players", 3, "Sports_Basketball")]
-    public void GameModesStartTheirScene(string choice, int players, string scene)
+    [InlineData("survivor", 2, "SurvivorFallingPlatforms")]
+    [InlineData("basketball", 3, "Sports_Basketball")]
+    public void GameModesStartTheirSceneWithTheChosenPlayers(string choice, int players, string scene)
     {
         OpenMenu();
-        switch (choice)
+        if (choice == "endless")
         {
-            case "endless": menu.OnStartEndless(); break;
-            case "survivor": menu.OnSurivorSelected(); break;
-            case "basketball": menu.OnBasketballSelected(); break;
-            default:
-                GameGlobals.gameMode = GameModes.sports;
-                menu.OnStart3Player();
-                break;
+            menu.OnStartEndless();
         }
-        Assert.Equal(players, GameGlobals.numberOfPlayers);
-        Engine.Step();
+        else
+        {
+            if (choice == "survivor") menu.OnSurivorSelected();
+            else menu.OnBasketballSelected();
+            Assert.Equal(menu.uiPanelNumberOfPlayers, OnlyActivePanel());
+            if (players == 2) menu.OnStart2Player();
+            else menu.OnStart3Player();
+        }
+        Run(0.1f);
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
+        Assert.Equal(players, GameObject.FindGameObjectsWithTag("Player").Length);
     }
 }

@@ -332,13 +332,16 @@ public class ObstacleTests : GameTest
     }
 
     [Fact]
-    public void EvilBlockTurnsOnTriggersButNotOnStars()
+    public void EvilBlockSlidesTurnsAtAMarkerButNotAStarAndComesBack()
     {
-        GameObject evil = Body(Vector3.zero);
-        evil.GetComponent<Rigidbody2D>().gravityScale = 0;
+        Scenes.Block("Floor", new Vector3(0, -0.5f, 0), new Vector2(40, 1));
+        GameObject evil = new GameObject("Evil Block");
+        evil.transform.position = new Vector3(0, 0.25f, 0);
+        evil.AddComponent<Rigidbody2D>();
+        evil.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
         EvilBlockAI ai = evil.AddComponent<EvilBlockAI>();
-        Scenes.Block("Star", new Vector3(1, 0, 0), new Vector2(0.2f, 1), "Star").GetComponent<BoxCollider2D>().isTrigger = true;
-        Scenes.Block("Turn", new Vector3(5, 0, 0), new Vector2(0.2f, 1)).GetComponent<BoxCollider2D>().isTrigger = true;
+        Scenes.Block("Star", new Vector3(1, 0.25f, 0), new Vector2(0.2f, 1), "Star").GetComponent<BoxCollider2D>().isTrigger = true;
+        Scenes.Block("Marker", new Vector3(4, 0.25f, 0), new Vector2(0.2f, 1)).GetComponent<BoxCollider2D>().isTrigger = true;
         Run(3f);
         Assert.Equal(0f, evil.transform.position.x, 2);
         Run(1.5f);
@@ -346,6 +349,8 @@ public class ObstacleTests : GameTest
         Assert.True(evil.transform.position.x > 1.5f);
         Run(3f);
         Assert.Equal(-1f, ai.horisontalInput);
+        Run(3f);
+        Assert.True(evil.transform.position.x < 2f);
         Assert.True(evil.GetComponent<Rigidbody2D>().velocity.magnitude <= 2.5f);
     }
 

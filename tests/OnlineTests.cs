@@ -48,6 +48,8 @@ public class OnlineTests : GameTest
         Assert.False(rows[2].GetComponentInChildren<UISprite>().enabled);
         Assert.Equal("Rank 2", board.uiLabelRank.text);
         Assert.False(board.uiLabelLeaderboardStatus.gameObject.activeSelf);
+        Assert.Equal("Story", board.uILabelLeaderboardHeader.text);
+        Assert.Equal("Levels\nbeat", board.uiLabelExplainerTextCompleteLevels.text);
 
         Rewired.ReInput.players.GetPlayer(1).SetButton("ChangeLeaderboardType", true);
         Engine.Step();
@@ -58,6 +60,9 @@ public class OnlineTests : GameTest
         Assert.Equal("Cy", Label(rows[0], "nameLabel").text);
         Assert.Equal("2:05", Label(rows[0], "timeLabel").text);
         Assert.Equal("-", board.uiLabelRank.text);
+        Assert.Equal("Survivor", board.uILabelLeaderboardHeader.text);
+        Assert.Equal("Time", board.uiLabelExplainerTexttimeLabel.text);
+        Assert.Equal(string.Empty, board.uiLabelExplainerTextCompleteLevels.text);
     }
 
     [Fact]
@@ -180,6 +185,8 @@ public class OnlineTests : GameTest
         GameService s = StartService();
         LoadScene("Completed");
         GameCompletedSurveyHandler survey = Object.FindObjectOfType<GameCompletedSurveyHandler>();
+        survey.OnNewsletterClicked();
+        Assert.Equal(new[] { "https://newsletter.example/signup" }, Application.openedURLs);
         survey.OnYesClicked();
         Engine.Step();
         Assert.Equal("Yes", s.surveyResponses.Single()["response"]);

@@ -126,6 +126,11 @@ namespace GameServer
                         boards[gameName] = new Dictionary<string, RankEntry>();
                     }
                     int.TryParse(Field(form, "points"), out int points);
+                    // Every list ranks higher points first, so a player's best entry is kept.
+                    if (boards[gameName].TryGetValue(Field(form, "playerUniqueID"), out RankEntry best) && best.points > points)
+                    {
+                        return "ok|";
+                    }
                     boards[gameName][Field(form, "playerUniqueID")] = new RankEntry
                     {
                         name = Clean(Field(form, "playerName")),

@@ -2,7 +2,7 @@
 // Physics2D casts) and the 3D ray casts against BoxCollider that touch buttons use. Plain: colliders
 // are axis-aligned and scaled by the transform, rotation ignored; each fixed step dynamic bodies get
 // gravity and move, overlaps send trigger or collision messages to both sides, and a dynamic body is
-// pushed out of a solid collider and loses its velocity into it.
+// pushed out of a solid collider and loses its velocity into it; a sliding box has contact friction.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -150,7 +150,7 @@ namespace UnityEngine
                     if (!trigger && !IsDynamic(ra) && !IsDynamic(rb)) continue;
                     if (!Overlap(a, b, out Vector2 normal, out float depth)) continue;
                     Vector2 relative = (ra?.velocity ?? Vector2.zero) - (rb?.velocity ?? Vector2.zero);
-                    if (!trigger && depth > 0) Resolve(ra, rb, normal, depth);
+                    if (!trigger && depth > 0) Resolve(ra, rb, normal, depth, a is BoxCollider2D, b is BoxCollider2D);
                     now.Add((a, b));
                     messages.Add((a, b, relative, !contacts.Contains((a, b))));
                 }
@@ -244,7 +244,7 @@ namespace UnityEngine
             return true;
         }
 
-        static void Resolve(Rigidbody2D ra, Rigidbody2D rb, Vector2 normal, float depth)
+        static void Resolve(Rigidbody2D ra, Rigidbody2D rb, Vector2 normal, float depth, bool boxA, bool boxB)
         {
             bool da = IsDynamic(ra), db = IsDynamic(rb);
             float shareA = da && db ? 0.5f : da ? 1f : 0f;
@@ -261,6 +261,19 @@ namespace UnityEngine
             }
             else if (da) ra.velocity -= normal * Dot(va, normal) * (Dot(va, normal) < 0 ? 1 : 0);
             else rb.velocity -= normal * Dot(vb, normal) * (Dot(vb, normal) > 0 ? 1 : 0);
+            if (da && boxA) Rub(ra, vb, normal, Dot(ra.velocity - va, normal));
+            if (db && boxB) Rub(rb, va, normal, Dot(rb.velocity - vb, normal));
+        }
+
+        /// <summary>
+        /// Contact friction of Unity's default material (0.4) for a sliding box: its speed along the
+        /// contact, relative to the other body, drops by 0.4 of the push out of it. Circles roll on.
+        /// </summary>
+        static void Rub(Rigidbody2D body, Vector2 otherVelocity, Vector2 normal, float push)
+        {
+            Vector2 tangent = new Vector2(-normal.y, normal.x);
+            float slide = Dot(body.velocity - otherVelocity, tangent);
+            body.velocity -= tangent * (Math.Sign(slide) * Math.Min(Math.Abs(slide), 0.4f * Math.Abs(push)));
         }
 
         static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;

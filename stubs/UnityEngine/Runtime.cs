@@ -195,12 +195,11 @@ namespace UnityEngine
 
     public static class ScreenCapture
     {
-        /// <summary>Writes a blank 1x1 PNG placeholder: there is no renderer.</summary>
+        /// <summary>Writes a blank PNG of the screen's size: there is no renderer.</summary>
         public static void CaptureScreenshot(string filename)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(filename));
-            File.WriteAllBytes(filename, Convert.FromBase64String(
-                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
+            File.WriteAllBytes(filename, BigGustave.PngBuilder.Create(Screen.width, Screen.height, false).Save());
         }
     }
 
