@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Rewired;
 using UnityEngine;
@@ -159,7 +160,7 @@ public class MenuDeviceTests : GameTest
     [Fact]
     public void ReviewAndUpdateTellThePlatformAndOpenTheStorePage()
     {
-        System.Collections.Generic.List<string> raised = new System.Collections.Generic.List<string>();
+        List<string> raised = new List<string>();
         OSCommunication.RequestReview += (s, e) => raised.Add("RequestReview");
         OSCommunication.RequestUpdate += (s, e) => raised.Add("RequestUpdate");
         MainMenu menu = OpenMenu();
