@@ -325,6 +325,10 @@ public class LeaderboardHandler : MonoBehaviour
                 playersHighScoreItem = highScoreItemObject;
                 playersPositionOnTheList = iterationCount; // Remember players position on the list
                 uiLabelRank.text = "Rank " + iterationCount.ToString();
+                if (iterationCount == 1)
+                {
+                    PlayerPrefs.SetInt("PlayerRankedNumber1", 1);
+                }
             }
 
             // Insert values in LEADERBOARD item

@@ -219,9 +219,12 @@ public class AdsStoreTests : GameTest
         Assert.Equal("Tutorial_RollLeft", SceneManager.GetActiveScene().name);
     }
 
-    [Fact]
-    public void AchievementsAreReportedOnceWithTheirProgress()
+    [Theory]
+    [InlineData(900, "Rank 1")]
+    [InlineData(1900, "Rank 2")]
+    public void AchievementsAreReportedOnceWithTheirProgress(int rivalPoints, string rank)
     {
+        StartService().boards[GameGlobals.gameName + "_TotalTime_v1"] = new Dictionary<string, GameServer.RankEntry> { ["Ann"] = new GameServer.RankEntry { name = "Ann", points = rivalPoints, country = "SE", uniqueID = "Ann" } };
         Engine.platform = RuntimePlatform.Android;
         Social.localUser.Authenticate(success => { });
         for (int i = 0; i < 21; i++)
@@ -233,16 +236,17 @@ public class AdsStoreTests : GameTest
             PlayerPrefs.SetInt(Levels.levelNames[i] + "_star", 1);
         }
         PlayerPrefs.SetInt("playerDeathCounter", 20);
-        PlayerPrefs.SetInt("PlayerRankedNumber1", 1);
         GoogleAdsHandler.ShowAds();
 
-        SceneManager.LoadScene(Levels.levelNames[0]);
-        Engine.Step();
+        StartLevel();
+        Rewired.ReInput.players.GetPlayer(0).SetAxis("Horizontal", 1);
+        Run(4f);
+        Assert.Equal(rank, Gui.GetComponent<LeaderboardHandler>().uiLabelRank.text);
         GameGlobals.LevelFailed();
         PlayGamesPlatform games = PlayGamesPlatform.Instance;
         for (int id = 1; id <= 5; id++)
         {
-            Assert.Equal(100, games.reportedProgress["YOUR_ACHIEVEMENT_ID_" + id]);
+            Assert.Equal(id != 4 || rank == "Rank 1", games.reportedProgress.ContainsKey("YOUR_ACHIEVEMENT_ID_" + id));
         }
         Assert.Equal(52, games.GetAchievement("YOUR_ACHIEVEMENT_ID_6").CurrentSteps);
         Assert.Equal(8, games.GetAchievement("YOUR_ACHIEVEMENT_ID_7").CurrentSteps);

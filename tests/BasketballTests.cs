@@ -68,7 +68,7 @@ public class BasketballTests : GameTest
         Assert.Equal(3, PlayerPrefs.GetInt("bestScore_Sports_Basketball_v1"));
         Assert.Equal(CGUtils.GetGameOverMessageBasketball(3), gui.uiLabelGameOverTotalTime.text);
         Engine.Step();
-        Assert.Equal(3, s.boards["SuperJumpyBall_Sports_Basketball_v1"]["me-id"].points);
+        Assert.Equal(3, s.boards[GameGlobals.gameName + "_Sports_Basketball_v1"]["me-id"].points);
     }
 
     [Fact]

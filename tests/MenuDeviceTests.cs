@@ -125,7 +125,7 @@ public class MenuDeviceTests : GameTest
         menu.OnPlayOnXboxOne();
         Assert.Equal(7, Application.openedURLs.Count);
         Assert.Contains("https://twitter.com/example_dev", Application.openedURLs);
-        Assert.EndsWith("?cid=SuperJumpyBall_LinuxPlayer", Application.openedURLs[6]);
+        Assert.EndsWith("?cid=" + GameGlobals.gameName + "_LinuxPlayer", Application.openedURLs[6]);
 
         menu.OnPowerOffButton();
         Assert.True(Engine.quitRequested);
@@ -171,7 +171,7 @@ public class MenuDeviceTests : GameTest
         Engine.platform = RuntimePlatform.WSAPlayerX86;
         menu.OnOpenReviewPanel();
         Assert.False(menu.uiPanelReviewPanel.gameObject.activeSelf);
-        Assert.Equal(new[] { "market://details?id=com.studio.example.SuperJumpyBall" }, Application.openedURLs);
+        Assert.Equal(new[] { "market://details?id=com.studio.example." + GameGlobals.gameName }, Application.openedURLs);
 
         menu.OnUpdate();
         Assert.Equal(new[] { "RequestReview", "RequestUpdate" }, raised);

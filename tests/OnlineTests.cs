@@ -7,7 +7,7 @@ using Xunit;
 
 public class OnlineTests : GameTest
 {
-    const string NormalBoard = "SuperJumpyBall_TotalTime_v1";
+    static readonly string NormalBoard = GameGlobals.gameName + "_TotalTime_v1";
 
     static void AddEntry(GameService s, string board, string name, int points, string country, string levels, string id = null)
     {
@@ -33,7 +33,7 @@ public class OnlineTests : GameTest
         AddEntry(s, NormalBoard, "Ann", 1900, "SE", "2");
         AddEntry(s, NormalBoard, "Me", 990, "NO", "1", "me-id");
         AddEntry(s, NormalBoard, "Bob", 950, "", "1");
-        AddEntry(s, "SuperJumpyBall_SurvivorFallingPlatforms_v1", "Cy", 125, "FI", "");
+        AddEntry(s, GameGlobals.gameName + "_SurvivorFallingPlatforms_v1", "Cy", 125, "FI", "");
 
         LeaderboardHandler board = OpenMenuLeaderboard();
         List<Transform> rows = board.uiHighScoreGrid.GetChildList();
@@ -107,10 +107,10 @@ public class OnlineTests : GameTest
     }
 
     [Theory]
-    [InlineData("Tutorial_RollRight", GameModes.normal, "SuperJumpyBall_TotalTime_v1", 995)]
-    [InlineData("Endless_RollRight", GameModes.endless, "SuperJumpyBall_Endless_RollRight_v1", 123)]
-    [InlineData("SurvivorFallingPlatforms", GameModes.survivor, "SuperJumpyBall_SurvivorFallingPlatforms_v1", 62)]
-    [InlineData("Sports_Basketball", GameModes.sports, "SuperJumpyBall_Sports_Basketball_v1", 17)]
+    [InlineData("Tutorial_RollRight", GameModes.normal, "_TotalTime_v1", 995)]
+    [InlineData("Endless_RollRight", GameModes.endless, "_Endless_RollRight_v1", 123)]
+    [InlineData("SurvivorFallingPlatforms", GameModes.survivor, "_SurvivorFallingPlatforms_v1", 62)]
+    [InlineData("Sports_Basketball", GameModes.sports, "_Sports_Basketball_v1", 17)]
     public void EachModeUploadsToItsBoardAndDownloadsAgain(string scene, GameModes mode, string boardName, int points)
     {
         GameService s = StartService();
@@ -131,7 +131,7 @@ public class OnlineTests : GameTest
         board.SendScore();
         Engine.Step();
         Engine.Step();
-        RankEntry entry = s.boards[boardName]["me-id"];
+        RankEntry entry = s.boards[GameGlobals.gameName + boardName]["me-id"];
         Assert.Equal(points, entry.points);
         Assert.Equal("SE", entry.country);
         Assert.Equal("Me", entry.name);
