@@ -224,7 +224,7 @@ public class AdsStoreTests : GameTest
     [InlineData(1900, "Rank 2")]
     public void AchievementsAreReportedOnceWithTheirProgress(int rivalPoints, string rank)
     {
-        StartService().boards[GameGlobals.gameName + "_TotalTime_v1"] = new Dictionary<string, GameServer.RankEntry> { ["Ann"] = new GameServer.RankEntry { name = "Ann", points = rivalPoints, country = "SE", uniqueID = "Ann" } };
+        AddEntry(StartService(), GameGlobals.gameName + "_TotalTime_v1", "Ann", rivalPoints, "SE", "");
         Engine.platform = RuntimePlatform.Android;
         Social.localUser.Authenticate(success => { });
         for (int i = 0; i < 21; i++)

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
+using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -50,6 +52,13 @@ public abstract class GameTest : IDisposable
         service = new GameServer.GameService(port).Start();
         Environment.SetEnvironmentVariable("WWW_HOST", "http://127.0.0.1:" + port);
         return service;
+    }
+
+    /// <summary>Puts an entry on a board of the web service stand-in, keyed by its id, or else by its name.</summary>
+    protected static void AddEntry(GameService s, string board, string name, int points, string country, string levels, string id = null)
+    {
+        if (!s.boards.ContainsKey(board)) s.boards[board] = new Dictionary<string, RankEntry>();
+        s.boards[board][id ?? name] = new RankEntry { name = name, points = points, country = country, additionalData = levels, uniqueID = id ?? name };
     }
 
     /// <summary>Builds each scene as the example does, then loads the named one.</summary>

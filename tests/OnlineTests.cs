@@ -9,12 +9,6 @@ public class OnlineTests : GameTest
 {
     static readonly string NormalBoard = GameGlobals.gameName + "_TotalTime_v1";
 
-    static void AddEntry(GameService s, string board, string name, int points, string country, string levels, string id = null)
-    {
-        if (!s.boards.ContainsKey(board)) s.boards[board] = new Dictionary<string, RankEntry>();
-        s.boards[board][id ?? name] = new RankEntry { name = name, points = points, country = country, additionalData = levels, uniqueID = id ?? name };
-    }
-
     LeaderboardHandler OpenMenuLeaderboard()
     {
         PlayerPrefs.SetString("playerUniqueID", "me-id");
