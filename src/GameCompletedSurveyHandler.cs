@@ -87,6 +87,7 @@ public class GameCompletedSurveyHandler : MonoBehaviour
         form.AddField("playerUniqueID", PlayerPrefs.GetString("playerUniqueID"));
         WWW wwwRequest = new WWW("http://api.example/API_General.asmx/SetSurveyResponse?randValue=" + UnityEngine.Random.Range(0, 10000), form);
         yield return wwwRequest;
+        wwwRequest.Dispose();
 
         Levels.levelIndex = 0;
 

@@ -52,7 +52,11 @@ public static class GoogleAdsHandler
     static void CreateGoogleBannerAd(string googleAdUnit, AdSize adsize, bool showBannerAdsFromStart)
     {
 
-        // Replaces bannerViewTop each time without hiding or releasing the previous view.
+        // The previous view, whose load failed, is released before it is replaced.
+        if (bannerViewTop != null)
+        {
+            bannerViewTop.Destroy();
+        }
         bannerViewTop = new BannerView(googleAdUnit, adsize, AdPosition.Top);
 
         // Register for ad events.

@@ -36,9 +36,8 @@ public class GunHandler : MonoBehaviour
     void Update()
     {
 		if (isJustFired) {
-			// Subtracting a negative offset moves the turret 0.1 units forward along its right
-			// axis while recoiling.
-			turret.transform.position = orgPosition - turret.transform.right * -0.1f;
+			// The turret kicks 0.1 units back along its right axis while recoiling.
+			turret.transform.position = orgPosition - turret.transform.right * 0.1f;
 		} else {
 			turret.transform.position = orgPosition;
 		}

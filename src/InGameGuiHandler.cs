@@ -189,7 +189,7 @@ public class InGameGuiHandler : MonoBehaviour {
 
         bool isAvailableAd = false;
         if (Advertisement.IsReady() ||
-               Advertisement.IsReady("VideorewardedVideo") ||
+               Advertisement.IsReady("rewardedVideo") ||
                GoogleAdsHandler.IsRewardAdAvailable() ||
                 GoogleAdsHandler.IsInterstitialAdAvailable() ||
                TappxManagerUnity.instance.isInterstitialAdAvailable
@@ -818,9 +818,8 @@ public class InGameGuiHandler : MonoBehaviour {
 
         } 
 
-        // Past five failures, the level is skipped here whether or not an ad was shown. This can
-        // load the next level a second time after an ad branch already did.
-        if (GameGlobals.failedLevelCounter > 5) {
+        // Past five failures, the level is skipped here when no ad could be shown.
+        else if (GameGlobals.failedLevelCounter > 5) {
             GameGlobals.OnSkipLevel();
             GameGlobals.LoadNextLevel();
         }

@@ -472,7 +472,9 @@ public class MainMenu : MonoBehaviour
 			PlayGamesPlatform.Activate ();
 
 			Social.localUser.Authenticate((bool Success) => { 
+				Social.ShowAchievementsUI ();
 			});
+			return;
 		}
 
 		Social.ShowAchievementsUI ();
@@ -483,7 +485,9 @@ public class MainMenu : MonoBehaviour
 		if (Social.localUser.authenticated == false) {
 			PlayGamesPlatform.Activate ();
 			Social.localUser.Authenticate((bool Success) => { 
+				Social.ShowLeaderboardUI ();
 			});
+			return;
 		}
 
 		Social.ShowLeaderboardUI ();
@@ -790,5 +794,6 @@ public class MainMenu : MonoBehaviour
         else {
             CGUtils.DebugLog("WWW LogToServerCo Error:" + wwwRequest.error);
         }
+        wwwRequest.Dispose();
     }
 }

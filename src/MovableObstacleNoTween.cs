@@ -92,8 +92,9 @@ public class MovableObstacleNoTween : MonoBehaviour {
         else
 	    {
             // MovePosition is used when a Rigidbody2D is present so the physics engine can push
-            // the ball along.
-            rigidbody2d.MovePosition(Vector2.SmoothDamp(transform.localPosition, tmpEndPosition, ref velocity, dampingFactor, 20f, Time.deltaTime * speed));
+            // the ball along. It takes a world position, so the local target goes through the parent.
+            Vector2 nextPosition = Vector2.SmoothDamp(transform.localPosition, tmpEndPosition, ref velocity, dampingFactor, 20f, Time.deltaTime * speed);
+            rigidbody2d.MovePosition(transform.parent == null ? nextPosition : (Vector2)transform.parent.TransformPoint(nextPosition));
         }
 
 

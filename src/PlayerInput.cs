@@ -81,8 +81,8 @@ public class PlayerInput : MonoBehaviour {
         
 
 
-        // Touch controls are read only when the axis gives no input.
-        if((munHorizontal == 0f) && Input.touchCount > 0)
+        // Touch controls are read only while running and when the axis gives no input.
+        if((munHorizontal == 0f) && Input.touchCount > 0 && GameGlobals.gameState == GameState.running)
         {
             for (int i = 0; i < Input.touchCount; ++i) 
 		    {
@@ -221,8 +221,8 @@ public class PlayerInput : MonoBehaviour {
         }
 
         
-        // Jump
-        if(isJumpButtonPressed)
+        // Jump, once per press
+        if(isJumpButtonPressed && isJumpDone == false)
         {
             Jump();
         }
@@ -413,8 +413,7 @@ public class PlayerInput : MonoBehaviour {
             return;
         }
 
-        // A jump needs ground or a wall; the 0.05 s guard stops repeated jumps on consecutive held
-        // steps.
+        // A jump needs ground or a wall, and 0.05 s since the last jump.
         if(isPlayerGrounded || isPlayerOnLeftWall || isPlayerOnRightWall)
         {
             if(Time.time - timeJumpStarted > 0.05f)

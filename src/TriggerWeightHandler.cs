@@ -35,8 +35,7 @@ public class TriggerWeightHandler : MonoBehaviour {
 
 	void OnCollisionEnter2D (Collision2D coll)
 	{
-		// The sound plays only when an AudioSource exists, but OnCollisionExit2D plays it without
-		// that check.
+		// The sound plays only when an AudioSource exists.
 		if(audioSource != null)
 		{
 			if(doorMovers.Length == 0)
@@ -83,7 +82,10 @@ public class TriggerWeightHandler : MonoBehaviour {
 		}
 		else
 		{
-			audioSource.Play();
+			if(audioSource != null)
+			{
+				audioSource.Play();
+			}
 			for(int i=0;i<doorMovers.Length;i++)
 			{
 				// Any object leaving restores the doors, even if another object is still resting

@@ -127,10 +127,16 @@ public class AdsStoreTests : GameTest
         MobileAds.noFill = true;
         Advertisement.noFill = true;
         StartLevel();
+        ReloadWithFailures(6);
         Run(2f);
         Assert.True(TappxManagerUnity.instance.isInterstitialAdAvailable);
+        System.IO.TextWriter console = System.Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
         Gui.OnCheatClicked();
+        System.Console.SetOut(console);
         Assert.False(TappxManagerUnity.instance.isInterstitialAdAvailable);
+        Assert.Single(log.ToString().Split('\n'), line => line.Contains("LevelSkipped"));
         Engine.Step();
         Assert.Equal("Tutorial_RollLeft", SceneManager.GetActiveScene().name);
     }

@@ -29,6 +29,13 @@ public class BallControlTests : GameTest
         player.SetButton("Jump", true);
         Run(0.2f);
         Assert.True(ball.transform.position.y > 0.8f);
+        Run(2f);
+        Assert.InRange(ball.transform.position.y, 0.2f, 0.3f);
+        player.SetButton("Jump", false);
+        Run(0.05f);
+        player.SetButton("Jump", true);
+        Run(0.2f);
+        Assert.True(ball.transform.position.y > 0.8f);
     }
 
     [Fact]
@@ -55,15 +62,6 @@ public class BallControlTests : GameTest
         Rigidbody2D body = ball.GetComponent<Rigidbody2D>();
         Assert.True(body.velocity.x > 1f);
         Assert.True(body.velocity.y > 1f);
-    }
-
-    static void Touch(UIButton button)
-    {
-        Vector3 screen = UICamera.currentCamera.WorldToScreenPoint(button.transform.position);
-        Assert.InRange(screen.x, 0, Screen.width);
-        Assert.InRange(screen.y, 0, Screen.height);
-        Engine.touches.Clear();
-        Engine.touches.Add(new Touch { position = new Vector2(screen.x, screen.y), phase = TouchPhase.Stationary });
     }
 
     [Fact]

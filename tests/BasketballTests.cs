@@ -7,11 +7,13 @@ public class BasketballTests : GameTest
 {
     GameObject hoop;
 
-    /// <summary>Menu, basketball, then the number of players.</summary>
+    /// <summary>Menu (touched, so the touch buttons show), basketball, then the number of players.</summary>
     GameObject StartMatch(int players)
     {
         LoadScene("Menu");
+        Engine.touches.Add(new Touch { position = new Vector2(10, 10), phase = TouchPhase.Began });
         Engine.Step();
+        Engine.touches.Clear();
         MainMenu menu = Object.FindObjectOfType<MainMenu>();
         menu.OnBasketballSelected();
         new System.Action[] { menu.OnStart1Player, menu.OnStart2Player, menu.OnStart3Player, menu.OnStart4Player }[players - 1]();
@@ -49,7 +51,11 @@ public class BasketballTests : GameTest
         Assert.True(gui.uiPanelScoreboard.gameObject.activeSelf);
         Assert.Equal(CGUtils.GetPlayerColor(1), ball.GetComponent<PlayerSetBGColor>().spriteRendererBG.color);
 
-        Run(3.1f);
+        Touch(gui.uiButtonRight);
+        Run(1f);
+        Assert.Equal(-2f, ball.transform.position.x, 1);
+        Engine.touches.Clear();
+        Run(2.1f);
         Assert.Equal(GameState.running, GameGlobals.gameState);
         Basket(ball);
         Assert.Equal(3, ball.GetComponent<PlayerCheckGoal>().GetPlayerScore());

@@ -71,6 +71,16 @@ public abstract class GameTest : IDisposable
 
     protected static void Run(float seconds) => Engine.Run(seconds);
 
+    /// <summary>Holds a touch on the button, at the point where the UI camera shows it.</summary>
+    protected static void Touch(UIButton button)
+    {
+        Vector3 screen = UICamera.currentCamera.WorldToScreenPoint(button.transform.position);
+        Assert.InRange(screen.x, 0, Screen.width);
+        Assert.InRange(screen.y, 0, Screen.height);
+        Engine.touches.Clear();
+        Engine.touches.Add(new Touch { position = new Vector2(screen.x, screen.y), phase = TouchPhase.Stationary });
+    }
+
     public void Dispose()
     {
         service?.Stop();

@@ -125,14 +125,16 @@ public class ObstacleTests : GameTest
         Assert.Equal(0f, door.transform.position.y, 1);
     }
 
-    [Fact]
-    public void WeightPlateHoldsDoorsWhileSomethingRestsOnIt()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void WeightPlateHoldsDoorsWhileSomethingRestsOnIt(bool withSound)
     {
         GameObject door = Scenes.Block("Door", new Vector3(5, 3, 0), new Vector2(1, 3));
         DoorMover mover = door.AddComponent<DoorMover>();
         mover.closedPosition = new Vector3(5, 0, 0);
         GameObject plate = Scenes.Block("Plate", new Vector3(0, -0.5f, 0), new Vector2(2, 1));
-        plate.AddComponent<AudioSource>();
+        if (withSound) plate.AddComponent<AudioSource>();
         plate.AddComponent<TriggerWeightHandler>().doorMovers = new[] { mover };
         GameObject body = Body(new Vector3(0, 0.25f, 0));
         Run(3f);
@@ -180,8 +182,16 @@ public class ObstacleTests : GameTest
         MovableObstacleNoTween noTween = glider.AddComponent<MovableObstacleNoTween>();
         noTween.endPosition = new Vector2(3, 0);
         noTween.startDelay = 1;
+        GameObject rail = new GameObject("Rail");
+        rail.transform.position = new Vector3(0, 5, 0);
+        GameObject carried = new GameObject("Carried");
+        carried.transform.SetParent(rail.transform, false);
+        carried.AddComponent<Rigidbody2D>().isKinematic = true;
+        carried.AddComponent<MovableObstacleNoTween>().endPosition = new Vector2(3, 0);
 
         Run(1f);
+        Assert.True(carried.transform.position.x > 1f);
+        Assert.Equal(5f, carried.transform.position.y);
         Assert.Equal(2.5f, tweened.transform.position.x, 1);
         Assert.Equal(0f, glider.transform.position.x);
         List<float> path = new List<float>();
@@ -266,7 +276,7 @@ public class ObstacleTests : GameTest
         Run(2.05f);
         GameObject shot = GameObject.FindGameObjectWithTag("CannonBall");
         Assert.Equal(2f, shot.GetComponent<Rigidbody2D>().velocity.x, 2);
-        Assert.Equal(0.1f, turret.transform.position.x, 3);
+        Assert.Equal(-0.1f, turret.transform.position.x, 3);
         Run(0.1f);
         Assert.Equal(0f, turret.transform.position.x);
         Run(1f);

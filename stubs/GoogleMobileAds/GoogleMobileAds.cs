@@ -60,6 +60,7 @@ namespace GoogleMobileAds.Api
         protected bool loaded;
 
         public bool IsLoaded() => loaded;
+        public void Destroy() => loaded = false;
 
         public void LoadAd(AdRequest request)
         {

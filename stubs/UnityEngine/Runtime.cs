@@ -252,7 +252,7 @@ namespace UnityEngine
     /// Makes the real HTTP request (GET, or POST of the form), answered before the next frame. The
     /// setting WWW_HOST (such as http://127.0.0.1:5080) replaces the scheme and host of every URL.
     /// </summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public bool isDone { get; private set; }
@@ -285,6 +285,9 @@ namespace UnityEngine
             }
             isDone = true;
         }
+
+        /// <summary>The response is read and released in the constructor, so nothing is left to free.</summary>
+        public void Dispose() { }
     }
 }
 
