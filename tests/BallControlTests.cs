@@ -67,10 +67,7 @@ public class BallControlTests : GameTest
     [Fact]
     public void TouchButtonsOfTheLevelRollAndJump()
     {
-        LoadScene("Menu");
-        Engine.touches.Add(new Touch { position = new Vector2(10, 10), phase = TouchPhase.Began });
-        Engine.Step();
-        Engine.touches.Clear();
+        LoadMenuByTouch();
         Levels.LoadLevel(0);
         Run(0.6f);
         InGameGuiHandler gui = Object.FindObjectOfType<InGameGuiHandler>();

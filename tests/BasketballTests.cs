@@ -10,10 +10,7 @@ public class BasketballTests : GameTest
     /// <summary>Menu (touched, so the touch buttons show), basketball, then the number of players.</summary>
     GameObject StartMatch(int players)
     {
-        LoadScene("Menu");
-        Engine.touches.Add(new Touch { position = new Vector2(10, 10), phase = TouchPhase.Began });
-        Engine.Step();
-        Engine.touches.Clear();
+        LoadMenuByTouch();
         MainMenu menu = Object.FindObjectOfType<MainMenu>();
         menu.OnBasketballSelected();
         new System.Action[] { menu.OnStart1Player, menu.OnStart2Player, menu.OnStart3Player, menu.OnStart4Player }[players - 1]();

@@ -69,6 +69,15 @@ public abstract class GameTest : IDisposable
         Engine.Step();
     }
 
+    /// <summary>Loads the Menu and touches it once, as a player on a touch device does.</summary>
+    protected void LoadMenuByTouch()
+    {
+        LoadScene("Menu");
+        Engine.touches.Add(new Touch { position = new Vector2(10, 10), phase = TouchPhase.Began });
+        Engine.Step();
+        Engine.touches.Clear();
+    }
+
     protected static void Run(float seconds) => Engine.Run(seconds);
 
     /// <summary>Holds a touch on the button, at the point where the UI camera shows it.</summary>

@@ -184,7 +184,7 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parentTransform == null ? localPos : parentTransform.position + parentTransform.rotation * Vector3.Scale(parentTransform.lossyScale, localPos);
+            get => parentTransform == null ? localPos : parentTransform.TransformPoint(localPos);
             set
             {
                 if (parentTransform == null) { localPos = value; return; }
