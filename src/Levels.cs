@@ -174,10 +174,7 @@ public static class Levels
         //display the time:
         int minutes = Mathf.FloorToInt(counter / 60);
         int seconds = Mathf.FloorToInt(counter - minutes * 60);
-        string test = string.Format("{0:0}:{1:00}", minutes, seconds);
-        test = test.ToString();
-
-        return test;
+        return string.Format("{0:0}:{1:00}", minutes, seconds);
     }
 
     public static string CovertTotalLevelScoreToTime(int totalScore, int levelsCompleted)
@@ -188,10 +185,7 @@ public static class Levels
         //display the time:
         int minutes = Mathf.FloorToInt(counter / 60);
         int seconds = Mathf.FloorToInt(counter - minutes * 60);
-        string test = string.Format("{0:0}:{1:00}", minutes, seconds);
-        test = test.ToString();
-
-        return test;
+        return string.Format("{0:0}:{1:00}", minutes, seconds);
     }
 
     public static string CovertEndlessScoreToTime(int score)
@@ -201,9 +195,6 @@ public static class Levels
         //display the time:
         int minutes = Mathf.FloorToInt(counter / 60);
         int seconds = Mathf.FloorToInt(counter - minutes * 60);
-        string test = string.Format("{0:0}:{1:00}", minutes, seconds);
-        test = test.ToString();
-
-        return test;
+        return string.Format("{0:0}:{1:00}", minutes, seconds);
     }
 }
