@@ -64,9 +64,7 @@ public static class CGUtils
     /// </summary>
     public static string CovertSecondsToTimeInMinutesSeconds(float seconds)
     {
-        int minutes = Mathf.FloorToInt(seconds / 60);
-        int secondsLeft = Mathf.FloorToInt(seconds - minutes * 60);
-        return string.Format("{0:0}:{1:00}", minutes, secondsLeft);
+        return Levels.CovertEndlessScoreToTime(Mathf.FloorToInt(seconds));
     }
 
     /// <summary>
